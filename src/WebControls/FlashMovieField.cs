@@ -1,6 +1,5 @@
 using Microsoft.SharePoint.Utilities;
 using Microsoft.SharePoint.WebControls;
-using Microsoft.SharePoint.WebPartPages;
 using RaldeNo.SharePoint.Resources;
 using System;
 using System.Web;

@@ -1,0 +1,3 @@
+using System.Web.UI;
+
+[assembly: WebResource("RaldeNo.SharePoint.ClientScripts.swfobject.js", "text/javascript")]
