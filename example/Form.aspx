@@ -46,7 +46,7 @@
     <form runat="server">
         <h1><%= HttpUtility.HtmlEncode(_fieldControl.Field.Title) %></h1>
         <asp:PlaceHolder ID="FieldHolder" runat="server" />
-        <asp:Button ID="SaveButton" runat="server" Text="Save" OnClick="Save" />
+        <asp:Button ID="SaveButton" runat="server" Text="Save" CausesValidation="false" OnClick="Save" />
         <p><a href="Form.aspx?mode=New">New</a> | <a href="Form.aspx?mode=Edit">Edit</a> | <a href="Form.aspx?mode=Display">Display</a></p>
     </form>
 </body>
