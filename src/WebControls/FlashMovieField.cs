@@ -179,7 +179,8 @@ namespace RaldeNo.SharePoint.WebControls
             if (ControlMode != SPControlMode.Display && IsValid && Visible)
             {
                 base.Validate();
-                if (FieldValue == null)
+                // A failure of the base validation stands; the checks below do not overwrite it.
+                if (FieldValue == null || !IsValid)
                 {
                     return;
                 }
