@@ -235,22 +235,16 @@ namespace RaldeNo.SharePoint.WebControls
             }
             if (ControlMode == SPControlMode.Display)
             {
-                string movieUrl = FieldValue.Url;
-
-                string movieWidth = FieldValue.Width;
-
-                string movieHeight = FieldValue.Height;
-
                 // With no URL, nothing is written: no placeholder and no player link.
-                if (!string.IsNullOrEmpty(movieUrl))
+                if (!string.IsNullOrEmpty(FieldValue.Url))
                 {
                     // Each value is encoded as a JavaScript string literal because it sits inside
                     // quotes in the script. The client ID ties the div to the embed call.
                     output.WriteLine(
                         string.Format(FlashContentHtmlFormatString, ClientID,
-                                      SPHttpUtility.EcmaScriptStringLiteralEncode(movieUrl),
-                                      SPHttpUtility.EcmaScriptStringLiteralEncode(movieWidth),
-                                      SPHttpUtility.EcmaScriptStringLiteralEncode(movieHeight),
+                                      SPHttpUtility.EcmaScriptStringLiteralEncode(FieldValue.Url),
+                                      SPHttpUtility.EcmaScriptStringLiteralEncode(FieldValue.Width),
+                                      SPHttpUtility.EcmaScriptStringLiteralEncode(FieldValue.Height),
                                       SPHttpUtility.EcmaScriptStringLiteralEncode(_version)));
                 }
             }
